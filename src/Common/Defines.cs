@@ -44,6 +44,28 @@ namespace Common
 		OK							= 0x0
 	}
 
+	// hotkey modifiers
+	[ Flags ] public enum MOD: int
+	{
+		NONE						= 0,
+		ALT							= 1,
+		CONTROL						= 2,
+		SHIFT						= 4,
+		WIN							= 8
+	}
+
+	// a queued window message
+	[StructLayout(LayoutKind.Sequential)]
+	public struct MSG
+	{
+		public IntPtr hwnd;
+		public uint message;
+		public IntPtr wParam;
+		public IntPtr lParam;
+		public uint time;
+		public System.Drawing.Point pt;
+	}
+
 	#endregion
 
 	#endregion
