@@ -749,9 +749,9 @@ namespace TaskbarMaster
 			RulesData dataTop = null;
 			Common.INode<RulesData> nodeTop = null;
 
-			// With Ignore, all processes share a single "All" top node, which keeps insertion
+			// With None, all processes share a single "All" top node, which keeps insertion
 			// order.
-			if (rule.Process.Order == RuleOrder.Ignore)
+			if (rule.Process.Order == RuleOrder.None)
 			{
 				nodeTop = tree.Root.Child;
 				if (nodeTop == null)
@@ -844,7 +844,7 @@ namespace TaskbarMaster
 					{
 						matchedCommandIds.Add(idCommand); // Avoid duplicates due to regexs overlapping buttons
 
-						if (rule.Window.Order == RuleOrder.Ignore)
+						if (rule.Window.Order == RuleOrder.None)
 						{
 							if (nodeProcess == null)
 							{
@@ -1063,12 +1063,12 @@ namespace TaskbarMaster
 
 				wnRulesDataProcess = wnProcessNode.Data;
 				liveProcess = wnRulesDataProcess.TBNode;
-				// Windows are arranged only inside groups that have more than one button. The
-				// first and last cursors are reused for the group's children.
+				// Windows are arranged only inside groups that have more than one button, with
+				// cursors of their own, so the group cursors stay on the top-level buttons.
 				if (liveProcess.DirectChildCount > 1)
 				{
-					first = liveProcess.Child;
-					last = liveProcess.LastChild;
+					Common.INode<DataBase> firstWindow = liveProcess.Child;
+					Common.INode<DataBase> lastWindow = liveProcess.LastChild;
 					var liveProcessChildren = new System.Collections.Generic.List<DataBase>();
 
 					foreach (Common.INode<RulesData> wnWindowNode in wnProcessNode.DirectChildren.Nodes)
@@ -1076,23 +1076,23 @@ namespace TaskbarMaster
 						switch (wnWindowNode.Data.RulePair.Position)
 						{
 							case RulePosition.First:
-								while ((first != null) && (liveProcessChildren.Contains(first.Data)))
+								while ((firstWindow != null) && (liveProcessChildren.Contains(firstWindow.Data)))
 								{
-									first = first.Next;
+									firstWindow = firstWindow.Next;
 								}
 
 								fromCommand = wnWindowNode.Data.DataBase.TBButton.idCommand;
-								destCommand = first.Data.TBButton.idCommand;
+								destCommand = firstWindow.Data.TBButton.idCommand;
 								if (fromCommand == destCommand)
 								{
 									do
 									{
-										first = first.Next;
-										if (first == null)
+										firstWindow = firstWindow.Next;
+										if (firstWindow == null)
 										{
 											break;
 										}
-									} while (liveProcessChildren.Contains(first.Data));
+									} while (liveProcessChildren.Contains(firstWindow.Data));
 								}
 								else
 								{
@@ -1106,23 +1106,23 @@ namespace TaskbarMaster
 								break;
 
 							case RulePosition.Last:
-								while ((last != null) && (liveProcessChildren.Contains(last.Data)))
+								while ((lastWindow != null) && (liveProcessChildren.Contains(lastWindow.Data)))
 								{
-									last = last.Previous;
+									lastWindow = lastWindow.Previous;
 								}
 
 								fromCommand = wnWindowNode.Data.DataBase.TBButton.idCommand;
-								destCommand = last.Data.TBButton.idCommand;
+								destCommand = lastWindow.Data.TBButton.idCommand;
                                 if (fromCommand == destCommand)
 								{
 									do
 									{
-										last = last.Previous;
-										if (last == null)
+										lastWindow = lastWindow.Previous;
+										if (lastWindow == null)
 										{
 											break;
 										}
-									} while (liveProcessChildren.Contains(last.Data));
+									} while (liveProcessChildren.Contains(lastWindow.Data));
 								}
 								else
 								{

@@ -196,7 +196,7 @@ namespace TaskbarMaster
             // buttonCommand cannot be relied upon when dragging hidden (slave) items
 
             // make sure there are no more move requests in the message queue
-            if (Common.User32.PeekMessage(out Common.MSG msg, Handle, WM_TRACKING, WM_TRACKING, Common.PM_NOREMOVE))
+            if (Common.User32.PeekMessage(out Common.MSG msg, Handle, WM_TRACKING, WM_TRACKING, Common.User32.PM_NOREMOVE))
             {
                 return;
             }
@@ -455,7 +455,7 @@ namespace TaskbarMaster
 
             // next time we search for this button by command ID get it's current index
             // needed in case the button moved groups to avoid constantly resetting it's index in drag & drop (if doing a live move)
-            _BaseButtonIndex = ((IntPtr)Taskbar.SendMessage(Common.TB_COMMANDTOINDEX, _BaseButtonCommand, 0)).ToInt32();
+            _BaseButtonIndex = ((IntPtr)Taskbar.SendMessage(Common.User32.TB_COMMANDTOINDEX, _BaseButtonCommand, 0)).ToInt32();
 
             return retVal;
         }

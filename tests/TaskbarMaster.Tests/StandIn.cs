@@ -13,10 +13,41 @@ namespace TaskbarMaster.Tests
     /// </summary>
     public abstract class StandIn : IDisposable
     {
+        /// <summary>The hook window and the rules' worker, as the program starts them.</summary>
+        internal static readonly HookNativeWindow Hook;
+
+        static StandIn()
+        {
+            Hook = new HookNativeWindow(IntPtr.Zero);
+            AutoMove.Init(Hook);
+        }
+
         protected StandIn()
         {
+            Glob.ActiveRuleset = new Ruleset();
             Grouping = true;
             Dispose();
+        }
+
+        protected static void Set(string setting, bool on)
+        {
+            Registry.SetValue(@"HKEY_CURRENT_USER\Software\TaskbarMaster", setting, on ? 1 : 0);
+        }
+
+        /// <summary>Sends a message to the hook window, as the hook inside Explorer does.</summary>
+        protected static int SendToHook(uint msg, int wParam, int lParam)
+        {
+            return User32.SendMessage(Hook.Handle, msg, (IntPtr)wParam, (IntPtr)lParam).ToInt32();
+        }
+
+        protected static Rule Program(RuleCriteria criteria, string value, RuleOrder order = RuleOrder.None)
+        {
+            return new Rule(RuleTarget.Process, criteria, order, value);
+        }
+
+        protected static Rule Window(RuleCriteria criteria, string value, RuleOrder order = RuleOrder.None)
+        {
+            return new Rule(RuleTarget.Window, criteria, order, value);
         }
 
         protected static bool Grouping
