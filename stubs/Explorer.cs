@@ -145,7 +145,7 @@ namespace Stubs
 		{
 			if (_Redraw && _Toolbar != null)
 			{
-				_Toolbar.BeginInvoke((Action)_Toolbar.Invalidate);
+				_Toolbar.BeginInvoke((Action)_Toolbar.Refresh);
 			}
 		}
 

@@ -603,6 +603,9 @@ namespace TaskbarMaster
 		void DoDrag() {
 			if (_Drag.Data == null)
 				return;
+			// Mono delivers mouse moves while DoDragDrop runs; a second drag must not start then.
+			if (_Drag.IsDragging)
+				return;
 			
 			if (!_Drag.IsDragging) {
 				// The drag threshold is a DragSize rectangle centred on the pointer at the first
@@ -622,6 +625,11 @@ namespace TaskbarMaster
 			_Drag.IsDragging = true;
 			// DoDragDrop blocks until the drop completes or is cancelled.
 			DragDropEffects effect = this.DoDragDrop(_Drag.Data.RulePair, DragDropEffects.All);
+			// Mono returns from DoDragDrop before the drop itself is handled: wait for it a moment.
+			for (int wait = 0; wait < 20 && effect != DragDropEffects.None && !_Drag.HasBeenMoved; wait++) {
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(10);
+			}
 			if (!_Drag.HasBeenMoved && (effect & DragDropEffects.Move) > 0)
 				RemoveRule(_Drag.Data);
 			
@@ -650,6 +658,8 @@ namespace TaskbarMaster
 
 			Point location = this.PointToClient(Control.MousePosition);
 			int y = location.Y + this.VerticalScroll.Value;
+			// Mono leaves the Ctrl key (8) out of KeyState.
+			int keyState = e.KeyState | (((Control.ModifierKeys & Keys.Control) != 0) ? 8 : 0);
 			
 			int oldDropY = _Drop.Y;
 			
@@ -674,7 +684,7 @@ namespace TaskbarMaster
 			}
 
 			// is internal move and in default move mode (not copy) and will do nothing
-			if (_Drag.IsDragging && (e.KeyState & 8) == 0)
+			if (_Drag.IsDragging && (keyState & 8) == 0)
 				if (_Drop.Index == _Drag.Data.Index - 1 && _Drop.Position == DropPosition.After ||
 				    _Drop.Index == _Drag.Data.Index     ||
 				    _Drop.Index == _Drag.Data.Index + 1 && _Drop.Position == DropPosition.Before) 
@@ -687,7 +697,7 @@ namespace TaskbarMaster
 			// on DropPosition.None in the drop handler.
 			if (_Drop.Index < 0) 
 				e.Effect = DragDropEffects.None;
-			else if ((e.KeyState & 8) > 0) // ctrl key
+			else if ((keyState & 8) > 0) // ctrl key
 				e.Effect = DragDropEffects.Copy;
 			else
 				e.Effect = DragDropEffects.Move;

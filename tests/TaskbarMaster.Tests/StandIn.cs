@@ -18,14 +18,14 @@ namespace TaskbarMaster.Tests
 
         static StandIn()
         {
+            // The tests' rules go to a folder of their own, not to the user's application data.
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "TaskbarMaster.Tests"));
             Hook = new HookNativeWindow(IntPtr.Zero);
             AutoMove.Init(Hook);
         }
 
         protected StandIn()
         {
-            Glob.ActiveRuleset = new Ruleset();
-            Grouping = true;
             Dispose();
         }
 
@@ -102,6 +102,9 @@ namespace TaskbarMaster.Tests
                 }
             }
             Pump(20);
+            Glob.ActiveRuleset = new Ruleset();
+            Grouping = true;
+            Registry.CurrentUser.DeleteSubKeyTree(@"Software\TaskbarMaster", false);
         }
     }
 }
