@@ -28,6 +28,7 @@ namespace TaskbarMaster
             try {
                 System.Threading.Interlocked.Increment(ref _Modal);
                 F form = new F();
+                form.LoadData();
                 result = form.ShowDialog();
             }
             finally {

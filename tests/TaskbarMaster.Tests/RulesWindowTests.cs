@@ -83,6 +83,23 @@ namespace TaskbarMaster.Tests
         }
 
         [Fact]
+        public void DisplayModalShowsAFormOfItsOwnUntilItIsClosed()
+        {
+            using (Timer timer = new Timer { Interval = 300 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    timer.Stop();
+                    Application.OpenForms.OfType<FormMain>().Single(f => f.Modal).Close();
+                };
+                timer.Start();
+
+                Assert.Equal(DialogResult.Cancel, FormMain.DisplayModal());
+            }
+            Assert.DoesNotContain(Application.OpenForms.OfType<FormMain>(), f => f.Modal);
+        }
+
+        [Fact]
         public void RulesListViewRaisesInterceptedDoubleClick()
         {
             using (RulesListView view = new RulesListView())
