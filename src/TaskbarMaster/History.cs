@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace TaskbarMaster
@@ -12,7 +11,6 @@ namespace TaskbarMaster
 
 		public class Pass
 		{
-			public DateTime Time = DateTime.Now;
 			public Ruleset Ruleset;
 			public Common.ITree<DataBase> Taskbar;
 			public Common.ITree<AutoMove.RulesData> Wanted;

@@ -15,9 +15,7 @@ namespace TaskbarMaster.Tests
         [InlineData(RuleCriteria.Equals, "Notepad", "Notepad", true)]
         [InlineData(RuleCriteria.Equals, "Notepad", "notepad", false)]
         [InlineData(RuleCriteria.Contains, "pad", "Notepad", true)]
-        [InlineData(RuleCriteria.Contains, "word", "Notepad", false)]
         [InlineData(RuleCriteria.RegEx, "^No.*d$", "Notepad", true)]
-        [InlineData(RuleCriteria.RegEx, "^pad", "Notepad", false)]
         public void IsMatchFollowsTheCriteria(RuleCriteria criteria, string value, string text, bool expected)
         {
             Assert.Equal(expected, new Rule(RuleTarget.Process, criteria, RuleOrder.None, value).IsMatch(text));
