@@ -382,6 +382,13 @@ namespace TaskbarMaster
 			// The box now holds a new RulePair. Data must follow it, and all previews are rebuilt
 			// because matches are computed over every rule.
 			data.RulePair = ruleBox.RulePair;
+			// A changed Position moves the entry across the middle separator, as RecalcLayout
+			// would otherwise set the Position back from the side the entry stands on.
+			int middle = _Rules.FindIndex(d => d.RuleBox.SeparatorPlacement == SeparatorPlacements.Middle);
+			if ((_Rules.IndexOf(data) < middle) != (data.RulePair.Position == RulePosition.First)) {
+				_Rules.Remove(data);
+				_Rules.Insert(middle, data);
+			}
 			this.SetBoxBitmaps();
 		}
 

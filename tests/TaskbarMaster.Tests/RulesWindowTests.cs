@@ -47,6 +47,30 @@ namespace TaskbarMaster.Tests
         }
 
         [Fact]
+        public void RuleEditedToLastMovesBelowEveryFirstRule()
+        {
+            RulesList list = new RulesList { Size = new System.Drawing.Size(420, 438) };
+            list.LoadRules(new[] { First1, First2, Last1 });
+            RuleBox box = list.Controls.OfType<RuleBox>().Single(b => !b.IsSeparator && b.RulePair.ToString() == First1.ToString());
+            using (Timer timer = new Timer { Interval = 300 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    timer.Stop();
+                    Form form = Application.OpenForms.OfType<FormRule>().Single();
+                    ((RadioButton)form.Controls.Find("_PositionLast", true).Single()).Checked = true;
+                    ((Button)form.Controls.Find("btnOk", true).Single()).PerformClick();
+                };
+                timer.Start();
+
+                Common.User32.SendMessage(box.Handle, 0x0203, IntPtr.Zero, IntPtr.Zero);
+                Common.User32.SendMessage(box.Handle, 0x0202, IntPtr.Zero, IntPtr.Zero);
+            }
+
+            Assert.Equal(Describe(new[] { First2, new RulePair(RulePosition.Last, First1), Last1 }), Describe(list.RulePairs));
+        }
+
+        [Fact]
         public void FormRuleConfirmedGivesAnEqualPair()
         {
             using (FormRule form = new FormRule(First2))
