@@ -4,7 +4,7 @@
 // not collapsed) followed by its window buttons. It answers the toolbar messages that the program
 // sends, draws the hook's drop marker, turns mouse drags on its buttons into the hook's tracking
 // messages, and reads commands from standard input, one a line:
-//   open Program|Window title     close Window title     send MSG WPARAM LPARAM
+//   open Program|Window title     close Window title     send MSG WPARAM LPARAM (writes the answer)
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -451,7 +451,8 @@ namespace Stubs
 					string[] numbers = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 					if (numbers.Length == 3)
 					{
-						Deliver(FindHookWindow(), (uint)Number(numbers[0]), (IntPtr)Number(numbers[1]), (IntPtr)Number(numbers[2]));
+						IntPtr answer = Deliver(FindHookWindow(), (uint)Number(numbers[0]), (IntPtr)Number(numbers[1]), (IntPtr)Number(numbers[2]));
+						Console.WriteLine(numbers[0] + " -> " + answer);
 						break;
 					}
 					goto default;
