@@ -162,19 +162,20 @@ namespace Common
 	internal struct SYSTEM_INFO 
 	{
 		/// <summary>
-		/// Sequential layout maps fields by position, so their order and sizes must not change or
-		/// every later field reads the wrong bytes.
+		/// Sequential layout maps fields by position, so their order and sizes must match the native
+		/// ones (pointers are IntPtr, level and revision are words) or every later field reads the
+		/// wrong bytes.
 		/// </summary>
 		public _PROCESSOR_INFO_UNION uProcessorInfo;
 		public uint dwPageSize;
-		public uint lpMinimumApplicationAddress;
-		public uint lpMaximumApplicationAddress;
-		public uint dwActiveProcessorMask;
+		public IntPtr lpMinimumApplicationAddress;
+		public IntPtr lpMaximumApplicationAddress;
+		public IntPtr dwActiveProcessorMask;
 		public uint dwNumberOfProcessors;
 		public uint dwProcessorType;
 		public uint dwAllocationGranularity;
-		public uint dwProcessorLevel;
-		public uint dwProcessorRevision;
+		public ushort dwProcessorLevel;
+		public ushort dwProcessorRevision;
 	}
 
 	#endregion
