@@ -27,9 +27,10 @@ namespace TaskbarMaster
             DialogResult result;
             try {
                 System.Threading.Interlocked.Increment(ref _Modal);
-                F form = new F();
-                form.LoadData();
-                result = form.ShowDialog();
+                using (F form = new F()) {
+                    form.LoadData();
+                    result = form.ShowDialog();
+                }
             }
             finally {
                 System.Threading.Interlocked.Decrement(ref _Modal);

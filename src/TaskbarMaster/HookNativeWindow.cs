@@ -56,10 +56,11 @@ namespace TaskbarMaster
             switch ((uint)m.Msg)
             {
                 case WM_HOTKEY:
-                    // The high word of lParam is the button index and the low word is the modifier
-                    // set. For example, 0x00030002 gives index 3 with modifier value 2.
+                    // wParam is the hot key's id, taken as the button index, and the low word of
+                    // lParam is the modifier set (the high word is the virtual key). For example,
+                    // wParam 3 with lParam 0x00310002 gives index 3 with modifier value 2.
                     Debug.Assert(m.WParam.ToInt64() >= 0 && m.WParam.ToInt64() < 0x7fffffff);
-                    buttonIndex = m.LParam.ToInt32() >> 16;
+                    buttonIndex = m.WParam.ToInt32();
                     hotKeyState = (Common.MOD)(m.LParam.ToInt32() & 0xffff);
                     _HotKey(this, new HotKeyEventArgs(hotKeyState, buttonIndex));
                     break;

@@ -152,5 +152,12 @@ namespace TaskbarMaster
 
         }//  OnPaint
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _Font.Dispose();
+            base.Dispose(disposing);
+        }//  Dispose
+
     }//  class RuleBoxSeparator: RuleBox
 }//  ns

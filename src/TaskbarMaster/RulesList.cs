@@ -262,9 +262,9 @@ namespace TaskbarMaster
 			if (!d.RulePair.Enabled || m_result == null)
 				return;
 			
-			// If any matched window in any rule is hidden, every preview is drawn as a 120x30 text
-			// label of the button text rather than cut from the screenshot.
-			bool generateImage = this.GenerateImages(matchesList) && _ScreenBitmap != null;
+			// If any matched window in any rule is hidden, or there is no screenshot, every preview
+			// is drawn as a 120x30 text label of the button text rather than cut from the screenshot.
+			bool generateImage = this.GenerateImages(matchesList) || _ScreenBitmap == null;
 			
 			RectangleF buttonLocation = new RectangleF(10, 6, 100, 18);
 			using (var buttonFormat = !generateImage ? null : new StringFormat() {
@@ -552,9 +552,9 @@ namespace TaskbarMaster
 			Data selected = this.Selected;
 			if (selected == null)
 				return;
-			// Index 1 is directly below the top separator. Moving past the middle separator swaps
-			// with it, so the rule switches group.
-			if (selected.Index <= 1)
+			// Index 1 is directly below the top separator, and the bottom separator stays last.
+			// Moving past the middle separator swaps with it, so the rule switches group.
+			if (selected.Index <= 1 || selected.Index >= _Rules.Count - 1)
 				return;
 			
 			_Rules.Remove(selected);
@@ -570,9 +570,9 @@ namespace TaskbarMaster
 			Data selected = this.Selected;
 			if (selected == null)
 				return;
-			// Count - 1 is the bottom separator, so Count - 2 is the lowest place a rule can
-			// occupy.
-			if (selected.Index >= _Rules.Count - 2)
+			// Index 0 is the top separator, which stays first. Count - 1 is the bottom separator,
+			// so Count - 2 is the lowest place a rule can occupy.
+			if (selected.Index <= 0 || selected.Index >= _Rules.Count - 2)
 				return;
 			
 			_Rules.Remove(selected);
@@ -809,6 +809,7 @@ namespace TaskbarMaster
 		protected override void Dispose( bool disposing )
 		{
 			if( disposing ) {
+				AutoMove.Completed -= this.InvokeSetBoxBitmaps;
 				if(components != null){
 					components.Dispose();
 				}

@@ -101,7 +101,7 @@ namespace TaskbarMaster.Tests
             Assert.Equal(1, SendToHook(0x1231, 0, 0));
             Assert.Equal(1, SendToHook(0x1234, 0, 0));
             Assert.Equal(0, SendToHook(0x1221, 0, 5));
-            SendToHook(0x0312, 1, 0x00030002);
+            SendToHook(0x0312, 3, 0x00310002);
 
             Assert.Equal(Common.MOD.CONTROL, hotKey.Modifiers);
             Assert.Equal(3, hotKey.Index);
