@@ -11,18 +11,18 @@ namespace TaskbarMaster
 
         public HookNativeWindow(IntPtr parent)
         {
-            CreateParams lParamsRouteMouseButtons = new CreateParams();
-            lParamsRouteMouseButtons.Caption = "TaskbarMasterHookNativeWindow";
-            lParamsRouteMouseButtons.ClassName = null;
-            lParamsRouteMouseButtons.ClassStyle = 0x0008;         // CS_DBLCLKS
+            CreateParams createParams = new CreateParams();
+            createParams.Caption = "TaskbarMasterHookNativeWindow";
+            createParams.ClassName = null;
+            createParams.ClassStyle = 0x0008;         // CS_DBLCLKS
             // No visible style is set, so the window is created but never shown. It exists only to
             // receive messages.
-            lParamsRouteMouseButtons.Style = 0x00CF0000;          // WS_OVERLAPPEDWINDOW
-            lParamsRouteMouseButtons.X = 100;
-            lParamsRouteMouseButtons.Y = 100;
-            lParamsRouteMouseButtons.Width = 100;
-            lParamsRouteMouseButtons.Height = 100;
-            CreateHandle(lParamsRouteMouseButtons);
+            createParams.Style = 0x00CF0000;          // WS_OVERLAPPEDWINDOW
+            createParams.X = 100;
+            createParams.Y = 100;
+            createParams.Width = 100;
+            createParams.Height = 100;
+            CreateHandle(createParams);
         }
 
 
@@ -456,7 +456,7 @@ namespace TaskbarMaster
 
             // next time we search for this button by command ID get it's current index
             // needed in case the button moved groups to avoid constantly resetting it's index in drag & drop (if doing a live move)
-            _BaseButtonIndex = ((IntPtr)Taskbar.SendMessage(Common.User32.TB_COMMANDTOINDEX, _BaseButtonCommand, 0)).ToInt32();
+            _BaseButtonIndex = Taskbar.SendMessage(Common.User32.TB_COMMANDTOINDEX, _BaseButtonCommand, 0).ToInt32();
 
             return retVal;
         }
