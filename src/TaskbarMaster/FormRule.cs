@@ -206,9 +206,9 @@ namespace TaskbarMaster
         /// <summary>
         /// The parameter is whichever combo box gets filled, program or window.
         /// </summary>
-        void PopulateDropDown(RuleTarget ruleTarget, ComboBox tbProcessValue)
+        void PopulateDropDown(RuleTarget ruleTarget, ComboBox comboBox)
         {
-            tbProcessValue.Items.Clear();
+            comboBox.Items.Clear();
             List<String> dropDownItems = new List<String>();
 
             // The rule is built from the controls before loading, so the window list uses the
@@ -262,7 +262,7 @@ namespace TaskbarMaster
             dropDownItems.Sort();
             foreach (var item in dropDownItems)
             {
-                tbProcessValue.Items.Add(item);
+                comboBox.Items.Add(item);
             }
         }
 
