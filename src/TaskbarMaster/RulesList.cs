@@ -248,18 +248,18 @@ namespace TaskbarMaster
 			
 			d.RuleBox.ClearBitmaps();
 			
-			AutoMove.Matches m_result = null;
+			AutoMove.Matches ruleMatches = null;
 			// Matches are found by RulePair reference. One RulePair object appearing twice is
 			// treated as an error.
-			foreach (AutoMove.Matches _matches in matchesList)
-				if (_matches.RulePair == d.RulePair) {
-					if (m_result != null)
+			foreach (AutoMove.Matches matches in matchesList)
+				if (matches.RulePair == d.RulePair) {
+					if (ruleMatches != null)
 						throw new ApplicationException("Multiple matching rule pairs");
-					m_result = _matches;
+					ruleMatches = matches;
 				}
 
 			// Disabled rules keep the cleared, empty preview list.
-			if (!d.RulePair.Enabled || m_result == null)
+			if (!d.RulePair.Enabled || ruleMatches == null)
 				return;
 			
 			// If any matched window in any rule is hidden, or there is no screenshot, every preview
@@ -273,7 +273,7 @@ namespace TaskbarMaster
 				Trimming = StringTrimming.EllipsisCharacter
 			}) {
 					
-				foreach (Common.INode<DataBase> node in m_result.Tree.All.Nodes) {
+				foreach (Common.INode<DataBase> node in ruleMatches.Tree.All.Nodes) {
 					DataBase data = node.Data;
 					DataWindow win = data as DataWindow;
 					if (win == null)
@@ -466,7 +466,7 @@ namespace TaskbarMaster
 				if (box != null) {
 					box.IsSelected = true;
 					box.Select();
-					this.EnsureVisable(box);
+					this.EnsureVisible(box);
 				}
 			}
 			this.Invalidate(true);
@@ -529,8 +529,8 @@ namespace TaskbarMaster
 		}
 		
 		public void NewRule() {
-			RulePair newRouteRule = new RulePair(false, new RulePair());
-			Data d = new Data(1, newRouteRule);
+			RulePair newRulePair = new RulePair(false, new RulePair());
+			Data d = new Data(1, newRulePair);
 			RuleBox box = this.CreateRuleBox(d);
 			// Inserted at index 1, the new rule becomes the first rule of the First group.
 			_Rules.Insert(1, d);
@@ -563,7 +563,7 @@ namespace TaskbarMaster
 			_Rules.Insert(selected.Index - 1, selected);
 			this.RecalcLayout(true);
 			
-			EnsureVisable(selected.RuleBox);
+			EnsureVisible(selected.RuleBox);
 		}
 		
 		public void MoveSelectedDown() {
@@ -581,10 +581,10 @@ namespace TaskbarMaster
 			_Rules.Insert(selected.Index + 1, selected);
 			this.RecalcLayout(true);
 			
-			EnsureVisable(selected.RuleBox);
+			EnsureVisible(selected.RuleBox);
 		}
 		
-		void EnsureVisable(RuleBox box) {
+		void EnsureVisible(RuleBox box) {
 			if (box == null)
 				return;
 			this.ScrollControlIntoView(box);
