@@ -129,7 +129,7 @@ namespace TaskbarMaster
 				RulePair newRulePair = null;
 				if (this.RulePair != null)
 				{
-					newRulePair = (RulePair)this.RulePair.CreateDeepCopy();
+					newRulePair = this.RulePair.CreateDeepCopy();
 				}
 				return new RulesData(this.Name, tbNode, this.Matched, newRulePair);
 			}
@@ -490,15 +490,15 @@ namespace TaskbarMaster
 
 						matches = new Matches(rule);
 
-						foreach (var p in match.DirectChildren.Nodes)
+						foreach (var top in match.DirectChildren.Nodes)
 						{
-							foreach (var w in p.DirectChildren.Nodes)
+							foreach (var process in top.DirectChildren.Nodes)
 							{
-								dbProcessNode = matches.Tree.AddChild(w.Data.DataBase);
+								dbProcessNode = matches.Tree.AddChild(process.Data.DataBase);
 
-								foreach (var w2 in w.DirectChildren.Nodes)
+								foreach (var window in process.DirectChildren.Nodes)
 								{
-									dbProcessNode.AddChild(w2.Data.DataBase);
+									dbProcessNode.AddChild(window.Data.DataBase);
 								}
 							}
 						}
@@ -623,28 +623,28 @@ namespace TaskbarMaster
 				{
 					Common.ITree<RulesData> match = ruleTrees[rule];
 
-					foreach (Common.INode<RulesData> dataProcessNode in match.DirectChildren.Nodes)
+					foreach (Common.INode<RulesData> topNode in match.DirectChildren.Nodes)
 					{
-						foreach (Common.INode<RulesData> dataViewNode in dataProcessNode.DirectChildren.Nodes)
+						foreach (Common.INode<RulesData> processNode in topNode.DirectChildren.Nodes)
 						{
 							// Skips process entries with no matched windows, so that no empty
 							// group is moved.
-							if (dataViewNode.DirectChildCount == 0)
+							if (processNode.DirectChildCount == 0)
 							{
 								continue;
 							}
 
 							// Find uses RulesData.Comparer, so the same button matched by several
 							// rules is merged under one entry.
-							wnProcess = wanted.DirectChildren.Find(dataViewNode.Data);
+							wnProcess = wanted.DirectChildren.Find(processNode.Data);
 							if (wnProcess == null)
 							{
-								wnProcess = wanted.AddChild(dataViewNode.Data);
+								wnProcess = wanted.AddChild(processNode.Data);
 							}
 
-							foreach (Common.INode<RulesData> dataItemNode in dataViewNode.DirectChildren.Nodes)
+							foreach (Common.INode<RulesData> windowNode in processNode.DirectChildren.Nodes)
 							{
-								wnProcess.AddChild(dataItemNode.Data);
+								wnProcess.AddChild(windowNode.Data);
 							}
 						}
 					}
@@ -980,7 +980,6 @@ namespace TaskbarMaster
 
 			int fromCommand;
 			int destCommand;
-			RulesData wnRulesDataProcess;
 			Common.INode<DataBase> liveProcess;
 			foreach (Common.INode<RulesData> wnProcessNode in wnReversedLastTree.DirectChildren.Nodes)
 			{
@@ -1061,8 +1060,7 @@ namespace TaskbarMaster
 						throw (new ApplicationException("Unknown Position"));
 				}
 
-				wnRulesDataProcess = wnProcessNode.Data;
-				liveProcess = wnRulesDataProcess.TBNode;
+				liveProcess = wnProcessNode.Data.TBNode;
 				// Windows are arranged only inside groups that have more than one button, with
 				// cursors of their own, so the group cursors stay on the top-level buttons.
 				if (liveProcess.DirectChildCount > 1)
