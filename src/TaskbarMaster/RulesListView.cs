@@ -15,7 +15,7 @@ namespace TaskbarMaster
 	class RulesListView : DragAndDropListView
 	{
 		// private access to the event handler, initialized with an empty handler so it is never null
-		private EventHandler __DblClickEventHandler = delegate { };
+		private EventHandler _InterceptedDoubleClick = delegate { };
 	
 		// intercepted double click event
 		public event EventHandler InterceptedDoubleClick
@@ -25,14 +25,14 @@ namespace TaskbarMaster
 			[ MethodImpl( MethodImplOptions.Synchronized ) ]
 			add
 			{
-				__DblClickEventHandler = ( EventHandler ) Delegate.Combine( __DblClickEventHandler, value );
+				_InterceptedDoubleClick = ( EventHandler ) Delegate.Combine( _InterceptedDoubleClick, value );
 			}
 			[ MethodImpl( MethodImplOptions.Synchronized ) ]
 			remove
 			{
 				// The initial empty delegate is never passed to Remove, so the field keeps at
 				// least one target and stays non-null.
-				__DblClickEventHandler = ( EventHandler ) Delegate.Remove( __DblClickEventHandler, value );
+				_InterceptedDoubleClick = ( EventHandler ) Delegate.Remove( _InterceptedDoubleClick, value );
 			}
 		}
 
@@ -56,7 +56,7 @@ namespace TaskbarMaster
 			} else {
 				// No null check is needed because the field always holds the empty starting
 				// delegate.
-				__DblClickEventHandler( this, EventArgs.Empty );
+				_InterceptedDoubleClick( this, EventArgs.Empty );
 			}
 		}
 
