@@ -9,14 +9,14 @@ namespace TaskbarMaster
         private const int r = 6;
         private const int margin = 6;
         private const int x = 100;
-        private const string mText = "All unmatched windows remain here";
+        private const string LabelText = "All unmatched windows remain here";
 
         private readonly Point[] _TopArrow;
         private readonly Point[] _TopArrow2;
         private readonly Point[] _BottomArrow;
         private readonly Point[] _BottomArrow2;
         private readonly Point[] _Shading;
-        private readonly Rectangle mRect;
+        private readonly Rectangle _LabelRect;
         private readonly Font _Font;
 
         //|||||||||||||||||||||||||||||||||||||||||||
@@ -71,10 +71,10 @@ namespace TaskbarMaster
                 // dy starts at 10 only as a fallback; the measured height of one line replaces it
                 // here and also places the "Place First"/"Place Last" labels in OnPaint.
                 dy = g.MeasureString("M", _Font).Height;
-                SizeF sz = g.MeasureString(mText, _Font);
+                SizeF sz = g.MeasureString(LabelText, _Font);
                 // The label box starts 10 pixels right of the shading's point and is centred on
                 // the midline, padded 20 wide and 6 high around the measured text.
-                mRect = new Rectangle
+                _LabelRect = new Rectangle
                     (_Shading[2].X + 10
                     , (int)(y - dy / 2 - 2)
                     , (int)(sz.Width + 20)
@@ -136,15 +136,15 @@ namespace TaskbarMaster
                 // line.
                 if (place == SeparatorPlacements.Middle)
                 {
-                    pe.Graphics.FillRectangle(Colours.BackBrush, mRect);
+                    pe.Graphics.FillRectangle(Colours.BackBrush, _LabelRect);
                     using (Pen pn = new Pen(Color.Blue))
-                        pe.Graphics.DrawRectangle(pn, mRect);
+                        pe.Graphics.DrawRectangle(pn, _LabelRect);
                     using (StringFormat fmt = new StringFormat()
                     {
                         Alignment = StringAlignment.Center
                             , LineAlignment = StringAlignment.Center
                     })
-                        pe.Graphics.DrawString(mText, _Font, Colours.TextBrush, mRect, fmt);
+                        pe.Graphics.DrawString(LabelText, _Font, Colours.TextBrush, _LabelRect, fmt);
 
                 }
 
