@@ -49,9 +49,9 @@ namespace Common.Win32.NativeMethods
 			{
 				return false;
 			}
-			lpVersionInformation.dwMajorVersion = 5;
-			lpVersionInformation.dwMinorVersion = 1;
-			lpVersionInformation.dwBuildNumber = 2600;
+			lpVersionInformation.dwMajorVersion = OSVersionInfo.WinXP.Major;
+			lpVersionInformation.dwMinorVersion = OSVersionInfo.WinXP.Minor;
+			lpVersionInformation.dwBuildNumber = (int)OSBuildNumber.WinXPSP2;
 			lpVersionInformation.dwPlatformId = (int)OSPlatformId.Win32NT;
 			lpVersionInformation.szCSDVersion = "Service Pack 2";
 			return true;
